@@ -29,10 +29,14 @@ public abstract class Play {
     Run ("click GameManager Play");
   }
 
-  /// <summary>Stands an enemy of the first wave at x on the ground, as a kind.</summary>
+  /// <summary>Lets the sanctuary stand however many enemies reach it.</summary>
+  protected static void Guard () => Obj ("Sanctuary").GetComponent<Sanctuary> ().life = 1000;
+
+  /// <summary>Stands an enemy of the first wave still at x on the ground, as a kind.</summary>
   protected static EnemyStats Place (int index, float x, Type type = Type.Scout) {
     var e = Enemies[index];
     e.currentType = type;
+    e.speed = 0;
     e.transform.position = new Vector3 (x, -2.5f, 0);
     return e;
   }

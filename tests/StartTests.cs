@@ -63,7 +63,7 @@ public class StartTests : Play {
   [Fact]
   public void TutorialRunsItsThreeStepsOnce () {
     Start ();
-    Obj ("Sanctuary").GetComponent<Sanctuary> ().life = 1000;
+    Guard ();
     Run ("click GameManager Play", "wait 0.5");
     Assert.Equal (0.5f, Time.timeScale);
     Assert.True (Obj ("Tutorial0").activeSelf);
