@@ -13,6 +13,7 @@ public abstract class Play {
     Advertisement.result = ShowResult.Finished;
     Time.timeScale = 1;
     AudioListener.volume = 1;
+    UnityEngine.Random.InitState (int.Parse (System.Environment.GetEnvironmentVariable ("TEST_SEED") ?? "1"));
   }
 
   protected static void Start (string scene = Scenes.Game) => Host.Start (scene);
@@ -32,11 +33,14 @@ public abstract class Play {
   /// <summary>Lets the sanctuary stand however many enemies reach it.</summary>
   protected static void Guard () => Obj ("Sanctuary").GetComponent<Sanctuary> ().life = 1000;
 
-  /// <summary>Stands an enemy of the first wave still at x on the ground, as a kind.</summary>
+  /// <summary>Stands a living enemy still at x on the ground, as a kind.</summary>
   protected static EnemyStats Place (int index, float x, Type type = Type.Scout) {
-    var e = Enemies[index];
+    var e = Enemies.Where (x => !x.isDead).ElementAt (index);
     e.currentType = type;
     e.speed = 0;
+    var body = e.GetComponent<Rigidbody2D> ();
+    body.gravityScale = 1;
+    body.velocity = new Vector2 (0, 0);
     e.transform.position = new Vector3 (x, -2.5f, 0);
     return e;
   }
