@@ -101,7 +101,7 @@ namespace UnityEngine {
     static System.Random rng = new System.Random ();
     public static void InitState (int seed) { rng = new System.Random (seed); }
     public static int Range (int min, int max) => max <= min ? min : rng.Next (min, max);
-    public static float Range (float min, float max) => min + (float) rng.NextDouble () * (max - min);
+    public static float Range (float min, float max) => min + (float) (rng.Next () / (double) (int.MaxValue - 1)) * (max - min);
     public static Vector2 insideUnitCircle {
       get {
         double a = rng.NextDouble () * 2 * Math.PI, r = Math.Sqrt (rng.NextDouble ());
