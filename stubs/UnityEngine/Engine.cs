@@ -3,7 +3,6 @@
 // side: the example registers scene builders, loads a scene and runs frames through it.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine.SceneManagement;
@@ -65,7 +64,7 @@ namespace UnityEngine {
         Physics2D.Step ();
       }
       foreach (var b in Live ().Where (b => b.engineStarted))
-        if (b.gameObject.activeInHierarchy && objects.Contains (b.gameObject)) Call (b, "Update");
+        if (b.gameObject.activeInHierarchy) Call (b, "Update");
       LoadPending ();
     }
 
