@@ -282,10 +282,13 @@ public class GameManager : MonoBehaviour {
 
     foreach (GameObject _ene in GameObject.FindGameObjectsWithTag ("Enemy")) {
       EnemyStats _enemy = _ene.GetComponent<EnemyStats> ();
-      _enemy.Kill ();
+      if (!_enemy.isDead) {
+        _enemy.Kill ();
+      }
     }
     _sanct.life = 6;
     isBerzerk = false;
+    berzerkTimer = 5f;
     berzerk = 50f;
     gameStarted = true;
     Defeat_Song.Stop ();

@@ -49,6 +49,7 @@ public class ImprovementsManager : MonoBehaviour {
   Text GatesText;
   Text EQText;
   Text BLText;
+  Color textColor;
 
   private void Start () {
     currentBerzerk = PlayerPrefs.GetInt ("currentBerzerk");
@@ -61,6 +62,7 @@ public class ImprovementsManager : MonoBehaviour {
     GatesText = gatesButton.GetChild (0).GetComponent<Text> ();
     EQText = earthQuake.GetChild (0).GetComponent<Text> ();
     BLText = ballLightning.GetChild (0).GetComponent<Text> ();
+    textColor = GatesText.color;
 
     if (hasBoughtStorm == 1) {
       SBText.color = new Color (SBText.color.r, SBText.color.g, SBText.color.b, 0.5f);
@@ -301,10 +303,12 @@ public class ImprovementsManager : MonoBehaviour {
       GameManager.Instance.Improvements.SetActive (true);
       GameManager.Instance.UpgradesSound.Play ();
 
-      // Unaffordable, unowned upgrades are tinted red each time the panel opens; owned ones keep
-      // their faded alpha.
+      // Unaffordable, unowned upgrades are tinted red each time the panel opens, affordable ones
+      // get their colour back; owned ones keep their faded alpha.
       if (GameManager.Instance.runes < 250 && hasGates == 0) {
         GatesText.color = Color.red;
+      } else if (hasGates == 0) {
+        GatesText.color = textColor;
       }
       if (GameManager.Instance.runes < 200) {
         if (hasEarthQuake == 0) {
@@ -313,9 +317,18 @@ public class ImprovementsManager : MonoBehaviour {
         if (hasBallLightning == 0) {
           BLText.color = Color.red;
         }
+      } else {
+        if (hasEarthQuake == 0) {
+          EQText.color = textColor;
+        }
+        if (hasBallLightning == 0) {
+          BLText.color = textColor;
+        }
       }
       if (GameManager.Instance.runes < 150 && hasBoughtStorm == 0) {
         SBText.color = Color.red;
+      } else if (hasBoughtStorm == 0) {
+        SBText.color = textColor;
       }
     }
   }
