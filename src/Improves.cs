@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Upgrade options, where None is the default value 0.
 /// </summary>

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.U2D;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Sends enemy waves from one of two edge points and reuses deactivated enemies held in the

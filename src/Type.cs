@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Enemy kinds. The declared order differs from the spawn probability bands in SpawnManager.
 /// </summary>

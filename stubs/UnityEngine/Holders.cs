@@ -55,7 +55,3 @@ namespace UnityEngine.UI {
   }
 }
 
-namespace UnityEngine.U2D {
-  /// <summary>The game names this namespace but calls nothing in it.</summary>
-  public class SpriteAtlas : Object { }
-}
