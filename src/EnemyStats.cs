@@ -27,10 +27,9 @@ public class EnemyStats : MonoBehaviour
     bool isGrounded()
     {
         RaycastHit2D hit;
-        var posX = transform.position;
         // The ray starts at the bottom edge of the collider and reaches 0.1 units down to test for
         // ground.
-        hit = Physics2D.Raycast(new Vector2(posX.x, transform.position.y - distToGround), -Vector2.up, 0.1f, LayerMask);
+        hit = Physics2D.Raycast(new Vector2(transform.position.x, transform.position.y - distToGround), -Vector2.up, 0.1f, LayerMask);
         
         if (hit && hit.transform.gameObject.layer == LayerMask.NameToLayer("Ground"))
         {

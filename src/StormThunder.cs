@@ -59,7 +59,7 @@ public class StormThunder : MonoBehaviour
             // 0 to 5 out of 0 to 99 is a 6% chance to spawn ball lightning.
             if(ballLightningRand <= 5)
             {
-                ImprovementsManager.Instance.placeBL = new Vector2(hit.point.x, hit.point.y);
+                ImprovementsManager.Instance.placeBL = hit.point;
                 ImprovementsManager.Instance.SpawnBallLightning();
             }
         }

@@ -100,7 +100,7 @@ public class Thunder : MonoBehaviour
                         var ballLightningRand = Random.Range(0, 100);
                         if (ballLightningRand <= 5)
                         {
-                            ImprovementsManager.Instance.placeBL = new Vector2(hit.point.x, hit.point.y);
+                            ImprovementsManager.Instance.placeBL = hit.point;
                             ImprovementsManager.Instance.SpawnBallLightning();
                         }
                     }
