@@ -91,9 +91,9 @@ public class ImprovementsManager : MonoBehaviour {
   private void Update () {
     // One storm strike starts each rage; startStorm stops it from repeating every frame.
     if (GameManager.Instance.isBerzerk && currentBerzerk == 1 && !startStorm) {
-      int s0 = Random.Range (0, storm.Count);
-      storm[s0].SetActive (true);
-      storm[s0].GetComponent<StormThunder> ().Strike ();
+      int bolt = Random.Range (0, storm.Count);
+      storm[bolt].SetActive (true);
+      storm[bolt].GetComponent<StormThunder> ().Strike ();
       GameManager.Instance.StormHit.Play ();
       startStorm = true;
     } else if (!GameManager.Instance.isBerzerk && storm.Count == 0) {
@@ -284,9 +284,9 @@ public class ImprovementsManager : MonoBehaviour {
   /// </summary>
   public void KeepStorm () {
     if (storm.Count > 0) {
-      int s1 = Random.Range (0, storm.Count);
-      storm[s1].SetActive (true);
-      storm[s1].GetComponent<StormThunder> ().Strike ();
+      int bolt = Random.Range (0, storm.Count);
+      storm[bolt].SetActive (true);
+      storm[bolt].GetComponent<StormThunder> ().Strike ();
       GameManager.Instance.StormHit.Play ();
     }
   }

@@ -6,12 +6,11 @@ public class Rune : MonoBehaviour {
 
   private void Update () {
     // sqrMagnitude is compared, so the 2f limit means about 1.41 units of real distance.
-    Vector2 _dist = (Vector2) transform.position - Origin;
-    float distance = _dist.sqrMagnitude;
-    if (distance > 2f) {
+    Vector2 diff = (Vector2) transform.position - Origin;
+    float sqrDist = diff.sqrMagnitude;
+    if (sqrDist > 2f) {
       // Moves 8 units per scaled second toward Origin, so it stops while paused.
-      float ms = 8 * Time.deltaTime;
-      transform.position = Vector2.MoveTowards (transform.position, Origin, ms);
+      transform.position = Vector2.MoveTowards (transform.position, Origin, 8 * Time.deltaTime);
     } else {
       // On arrival the rune goes back to the pool and adds one rune to the player's total.
       RunesManager.Instance.disabledRunes.Add (transform);
