@@ -54,4 +54,3 @@ namespace UnityEngine.UI {
     public Image image;
   }
 }
-
